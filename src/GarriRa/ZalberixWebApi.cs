@@ -24,7 +24,7 @@ namespace GarriRa
             httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            httpClient.BaseAddress = new Uri("https://api.example");
+            httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("ZALBERIX_API_URL") ?? "https://api.example");
 
             // add a JSON contract resolver that forces camel case
             DefaultContractResolver contractResolver = new DefaultContractResolver

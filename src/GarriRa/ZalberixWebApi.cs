@@ -87,7 +87,7 @@ namespace GarriRa
         {
             try
             {
-                if (auth == null || auth.ExpDateTime.CompareTo(DateTime.MinValue) >= 0)
+                if (auth == null || auth.ExpDateTime.ToUniversalTime().CompareTo(DateTime.UtcNow) <= 0)
                 {
                     NinjaTrader.NinjaScript.NinjaScript.Log($"Zalberix - SendExecution: token expired -> re-auth", LogLevel.Error);
                     await Auth(user);

@@ -56,24 +56,9 @@ namespace NinjaTrader.Gui.Tools
     public abstract class NTTabPage : UserControl
     {
         public virtual void Cleanup() { }
-        protected abstract string GetHeaderPart(string variable);
-        protected abstract void Restore(XElement element);
-        protected abstract void Save(XElement element);
-
-        internal string HeaderText
-        {
-            get { return GetHeaderPart(null); }
-        }
-
-        internal void RestoreFrom(XElement element)
-        {
-            Restore(element);
-        }
-
-        internal void SaveTo(XElement element)
-        {
-            Save(element);
-        }
+        protected internal abstract string GetHeaderPart(string variable);
+        protected internal abstract void Restore(XElement element);
+        protected internal abstract void Save(XElement element);
     }
 
     public interface INTTabFactory
@@ -99,19 +84,19 @@ namespace NinjaTrader.Gui.Tools
     {
         public static void AddNTTabPage(this TabControl tabControl, NTTabPage page)
         {
-            tabControl.SelectedIndex = tabControl.Items.Add(new TabItem { Header = page.HeaderText, Content = page });
+            tabControl.SelectedIndex = tabControl.Items.Add(new TabItem { Header = page.GetHeaderPart(null), Content = page });
         }
 
         public static void RestoreFromXElement(this TabControl tabControl, XElement element)
         {
             foreach (TabItem item in tabControl.Items)
-                (item.Content as NTTabPage)?.RestoreFrom(element);
+                (item.Content as NTTabPage)?.Restore(element);
         }
 
         public static void SaveToXElement(this TabControl tabControl, XElement element)
         {
             foreach (TabItem item in tabControl.Items)
-                (item.Content as NTTabPage)?.SaveTo(element);
+                (item.Content as NTTabPage)?.Save(element);
         }
     }
 }

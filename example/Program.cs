@@ -1,7 +1,7 @@
 // Does the platform's part, which can't run here: signs in, then hands each execution read from
 // standard input to ZalberixWebApi.SendExecution, as AddOnPage does with each execution update.
 // Usage: mono Example.exe USER_ID PASSWORD < executions.txt
-// Each line: account,symbol,entry|exit,price,quantity,commission
+// Each line: account,symbol,buy|sell,price,quantity,commission
 using GarriRa;
 using NinjaTrader.Cbi;
 using System;
@@ -27,7 +27,7 @@ namespace Example
                     {
                         Account = new Account { Name = fields[0] },
                         Instrument = new Instrument { FullName = fields[1] },
-                        IsEntry = fields[2] == "entry",
+                        MarketPosition = fields[2] == "buy" ? MarketPosition.Long : MarketPosition.Short,
                         Price = double.Parse(fields[3], CultureInfo.InvariantCulture),
                         Quantity = int.Parse(fields[4], CultureInfo.InvariantCulture),
                         Commission = double.Parse(fields[5], CultureInfo.InvariantCulture),

@@ -31,14 +31,14 @@ namespace GarriRa.Tests
             return new ZalberixWebApi();
         }
 
-        private static Execution NewExecution(bool isEntry)
+        private static Execution NewExecution(MarketPosition side)
         {
             return new Execution
             {
                 Account = new Account { Name = "Sim101" },
                 Instrument = new Instrument { FullName = "ES 12-26" },
                 Time = new DateTime(2026, 12, 13, 9, 5, 7),
-                IsEntry = isEntry,
+                MarketPosition = side,
                 Price = 6050.25,
                 Quantity = 2,
                 Commission = 4.08
@@ -56,12 +56,13 @@ namespace GarriRa.Tests
             ZalberixWebApi webApi = StartServer(TimeSpan.FromHours(1));
 
             await webApi.Auth(new User("alice", "secret"));
-            await webApi.SendExecution(NewExecution(true));
-            await webApi.SendExecution(NewExecution(false));
+            // A short sale, then its cover.
+            await webApi.SendExecution(NewExecution(MarketPosition.Short));
+            await webApi.SendExecution(NewExecution(MarketPosition.Long));
 
             Assert.Equal(1, server.SignIns);
             Assert.Equal(2, server.Uploads.Count);
-            string[] actions = { "BOT", "SLD" };
+            string[] actions = { "SLD", "BOT" };
             for (int i = 0; i < 2; i++)
             {
                 Assert.Equal("alice", (string)server.Uploads[i]["idUser"]);
@@ -80,9 +81,19 @@ namespace GarriRa.Tests
 
             await webApi.Auth(new User("alice", "secret"));
             await Task.Delay(1100);
-            await webApi.SendExecution(NewExecution(true));
+            await webApi.SendExecution(NewExecution(MarketPosition.Long));
 
             Assert.Equal(2, server.SignIns);
+            Assert.Single(server.Uploads);
+
+            // A sign-in that fails, here with the server down, is tried again at the next upload.
+            await Task.Delay(1100);
+            server.Stop();
+            await Assert.ThrowsAnyAsync<Exception>(() => webApi.SendExecution(NewExecution(MarketPosition.Long)));
+            server = new ApiServer(prefix, new Dictionary<string, string> { { "alice", "secret" } }, TimeSpan.FromHours(1));
+            server.Start();
+            await webApi.SendExecution(NewExecution(MarketPosition.Long));
+
             Assert.Single(server.Uploads);
         }
 
@@ -106,7 +117,7 @@ namespace GarriRa.Tests
             server = new ApiServer(prefix, new Dictionary<string, string>(), TimeSpan.FromHours(1));
             server.Start();
 
-            ApiException e = await Assert.ThrowsAsync<ApiException>(() => webApi.SendExecution(NewExecution(true)));
+            ApiException e = await Assert.ThrowsAsync<ApiException>(() => webApi.SendExecution(NewExecution(MarketPosition.Long)));
 
             Assert.Equal("auth.badToken", e.ApiError.MessageKey);
             Assert.Empty(server.Uploads);

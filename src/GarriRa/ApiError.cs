@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,10 +25,7 @@ namespace GarriRa
             set { message = value; }
         }
 
-        /// <summary>
-        /// Only public properties are read by the serializer by default, and this one is private.
-        /// </summary>
-        private List<ApiErrorDetail> ErrorDetails {
+        public List<ApiErrorDetail> ErrorDetails {
             get { return errorDetails; }
             set { errorDetails = value; }
         }
@@ -39,16 +37,16 @@ namespace GarriRa
             // A null messageKey or message adds nothing to the text, and the field label stays.
             sb.Append("{").Append("messageKey:").Append(messageKey).Append(";")
                         .Append("message:").Append(message).Append(";")
-                        .Append("errorDetails:").Append(errorDetails).Append(";")
+                        .Append("errorDetails:").Append(errorDetails == null ? null : string.Join(",", errorDetails)).Append(";")
             .Append("}");
 
             return sb.ToString();
         }
 
         /// <summary>
-        /// This type has no public properties, so the serializer by default sets none of its
-        /// fields.
+        /// This type has no public properties, so the serializer reads and writes its fields.
         /// </summary>
+        [JsonObject(MemberSerialization.Fields)]
         public class ApiErrorDetail {
             private string fieldName;
             private string fieldValue;

@@ -56,9 +56,9 @@ namespace GarriRa
             // receiving side must parse that exact layout.
             time = exec.Time.ToString("yyyyMMdd  HH:mm:ss");
             symbol = exec.Instrument?.FullName;
-            // Only IsEntry decides the side: every entry execution is sent as "BOT" and every exit
-            // as "SLD".
-            action = exec.IsEntry ? "BOT" : "SLD";
+            // The execution's side decides the action: a buy, opening a long or covering a short,
+            // is sent as "BOT" and a sell as "SLD".
+            action = exec.MarketPosition == MarketPosition.Long ? "BOT" : "SLD";
             price = exec.Price;
             quantity = exec.Quantity;
             commission = exec.Commission;

@@ -45,10 +45,6 @@ namespace GarriRa
         {
             NinjaTrader.NinjaScript.NinjaScript.Log($"Zalberix - Auth: baseAddress={httpClient.BaseAddress}");
 
-            // The user is cleared first, so after a failed sign-in it stays null until a later
-            // call succeeds.
-            this.user = null;
-
             try
             {
                 // With the camel-case resolver the body has the keys userId, password and

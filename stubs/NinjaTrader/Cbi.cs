@@ -11,6 +11,12 @@ namespace NinjaTrader.Cbi
         Error
     }
 
+    public enum MarketPosition
+    {
+        Long,
+        Short
+    }
+
     public class Instrument
     {
         public string FullName { get; set; }
@@ -36,7 +42,7 @@ namespace NinjaTrader.Cbi
         public Account Account { get; set; }
         public Instrument Instrument { get; set; }
         public DateTime Time { get; set; }
-        public bool IsEntry { get; set; }
+        public MarketPosition MarketPosition { get; set; }
         public double Price { get; set; }
         public int Quantity { get; set; }
         public double Commission { get; set; }
